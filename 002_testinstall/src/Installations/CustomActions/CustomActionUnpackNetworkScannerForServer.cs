@@ -1,0 +1,56 @@
+using System;
+using System.Windows.Forms;
+using System.IO;
+using testinstall.Usefull;
+using System.ServiceProcess;
+
+namespace testinstall.Installations.CustomActions
+{
+    public class CustomActionUnpackNetworkScannerForServer : CustomAction
+    {
+        string Destination;
+        public CustomActionUnpackNetworkScannerForServer(string Destination = "")
+            : base()
+        {
+            Name = "Skaner sieci - serwer";
+            Description = "Skaner sieci";
+            this.Destination = Destination;
+        }
+
+        public override int Install()
+        {
+			// Scanners are stopped first so their files are not locked while the archive is
+			// unpacked over them.
+			Others.TryStopScanners();
+            int exitCode = 0;
+            try
+            {
+                int result = 3;
+
+                string exePath = WorkingDirectory + FileName;
+                ArchiveManager.UnZipFiles(exePath, Path.Combine(Destination, "NetworkScanner"), "", false, false);
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(e.ToString()); return 1; ;
+            }
+            return exitCode;
+        }
+
+        public override bool Remove()
+        {
+            return false;
+        }
+
+        public override bool FileExist()
+        {
+            return File.Exists(WorkingDirectory + FileName);
+        }
+
+        public override Item.InstalledStatus IsInstalled()
+        {
+            // Always No, so every run unpacks again.
+            return Item.InstalledStatus.No; 
+        }
+    }
+}

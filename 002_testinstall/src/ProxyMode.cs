@@ -1,0 +1,9 @@
+namespace testinstall
+{
+    public enum ProxyMode
+    {
+        Default,
+        NoProxy,
+        Custom
+    }
+}
