@@ -19,6 +19,18 @@ namespace testinstall
         /// </summary>
         public static bool LANG_IS_EN { get => ITM_INSTALL.LANG == "EN"; }
 
+        /// <summary>
+        /// Ids of the AvalibleFeatures entries.
+        /// </summary>
+        public enum FeatureName
+        {
+            InstallService = 0,
+            InstallConsole = 1,
+            InstallHelix = 2,
+            InstallNAStd = 3,
+            InstallHelpdesk = 4
+        }
+
         public static String NET35_PARAMETERS = "/q /norestart";
      
       

@@ -491,7 +491,7 @@ namespace testinstall.UserControls
                 }
                 catch
                 { }
-                ServerConnection SC = new ServerConnection(myConnection);
+                ServerConnection SC = new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(conn));
                 Server Srv = new Server(SC);
                 // ContinueOnError keeps executing the rest of the script after a statement fails.
                 Srv.ConnectionContext.ExecuteNonQuery(INSTALLSRV, ExecutionTypes.ContinueOnError);

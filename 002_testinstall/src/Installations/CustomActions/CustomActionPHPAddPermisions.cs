@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Security.AccessControl;
 using System.Security.Principal;
-using System.Windows;
+using System.Windows.Forms;
 
 namespace testinstall.Installations.CustomActions
 {

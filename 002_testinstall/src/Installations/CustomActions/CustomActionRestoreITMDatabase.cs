@@ -140,7 +140,7 @@ namespace testinstall.Installations.CustomActions
             if (SQLConn.State == ConnectionState.Open)
             {
                 Server GivenServer = null;
-                ServerConnection SVRCon = new ServerConnection(SQLConn);
+                ServerConnection SVRCon = new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connectionString));
                 GivenServer = new Server(SVRCon);
 
                 if (GivenServer != null)

@@ -34,9 +34,10 @@ namespace testinstall.Installations.CustomActions
         public override int Install()
         {
             SqlConnection SQLConn = null;
+            string connStr = "";
             try
             {
-                string connStr = string.Format(@"Data Source={0};Initial Catalog={1};User ID={2};Password={3}", this.database, this.databaseName, this.sqlLogin, this.sqlLoginPassword);
+                connStr = string.Format(@"Data Source={0};Initial Catalog={1};User ID={2};Password={3}", this.database, this.databaseName, this.sqlLogin, this.sqlLoginPassword);
 
                 SQLConn = new SqlConnection(connStr);
                 SQLConn.Open();
@@ -86,7 +87,7 @@ namespace testinstall.Installations.CustomActions
                     Server GivenServer = null;
                     try
                     {
-                        ServerConnection SVRCon = new ServerConnection(SQLConn);
+                        ServerConnection SVRCon = new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connStr));
                         GivenServer = new Server(SVRCon);
                     }
                     catch (Exception ex)

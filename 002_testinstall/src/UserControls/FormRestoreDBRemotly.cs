@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace testinstall.UserControls
+{
+    public class FormRestoreDBRemotly : Form
+    {
+    }
+}
