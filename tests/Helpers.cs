@@ -50,6 +50,42 @@ namespace testinstall.Tests
             typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { args });
         }
 
+        /// <summary>
+        /// Answers every message box shown until the returned object is disposed (Yes/No
+        /// questions with the given answer, the others are closed).
+        /// </summary>
+        public static System.IDisposable AnswerMessageBoxes(DialogResult answer)
+        {
+            var stop = new Stopper();
+            new System.Threading.Thread(() =>
+            {
+                while (!stop.Stopped)
+                {
+                    try
+                    {
+                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                            box.BeginInvoke(new System.Action(() => box.DialogResult = answer));
+                    }
+                    catch (System.InvalidOperationException)
+                    {
+                        // The list changed while it was read.
+                    }
+                    System.Threading.Thread.Sleep(100);
+                }
+            }) { IsBackground = true }.Start();
+            return stop;
+        }
+
+        private class Stopper : System.IDisposable
+        {
+            public volatile bool Stopped;
+
+            public void Dispose()
+            {
+                Stopped = true;
+            }
+        }
+
         public static T Page<T>(Form1 form, FlowControl.Tab tab) where T : Control
         {
             return (T)form.tabControl.TabPages[(int)tab].Controls[0];

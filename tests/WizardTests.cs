@@ -30,12 +30,13 @@ namespace testinstall.Tests
             using (var form = Helpers.OpenWizard())
             {
                 var way = new List<Tab> { form.CurrentTab };
-                while (form.CurrentTab != Tab.Installation && way.Count < 10)
+                // Entering Installation starts the run, so the walk stops before it.
+                while (form.flowControl.nextTab != Tab.Installation && way.Count < 10)
                 {
                     form.buttonNext.PerformClick();
                     way.Add(form.CurrentTab);
                 }
-                Assert.Equal(new[] { Tab.Packages, Tab.ConsoleVersion, Tab.DBExists, Tab.DBVersion, Tab.Helix, Tab.Installation }, way.ToArray());
+                Assert.Equal(new[] { Tab.Packages, Tab.ConsoleVersion, Tab.DBExists, Tab.DBVersion, Tab.Helix }, way.ToArray());
                 for (int i = way.Count - 2; i >= 0; i--)
                 {
                     form.buttonBack.PerformClick();
@@ -79,8 +80,8 @@ namespace testinstall.Tests
                 Assert.Equal(DB_MODE.CUSTOM, ITM_INSTALL.DB_MODE);
 
                 Helpers.Field<TextBox>(Helpers.Page<UserControlHelix>(form, Tab.Helix), "textBoxLocalIP").Text = "helix-server";
-                form.buttonNext.PerformClick();
-                Assert.Equal(Tab.Installation, form.CurrentTab);
+                form.buttonBack.PerformClick();
+                Assert.Equal(Tab.ChooseSerwer, form.CurrentTab);
                 Assert.Equal("helix-server", ITM_INSTALL.HELIX_ADDRESS);
             }
         }

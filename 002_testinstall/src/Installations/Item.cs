@@ -29,9 +29,9 @@ namespace testinstall.Installations
             Version = "0.0";
             Name = "Undefined";
             Description = "No description";
-            // Ends with a backslash so callers can append a file name directly, as
-            // Installation.FileExist does.
-            WorkingDirectory = Path.Combine(System.IO.Path.GetTempPath(), "ITM Setup Files\\");
+            // Ends with the folder separator (a backslash on Windows) so callers can append a file
+            // name directly, as Installation.FileExist does.
+            WorkingDirectory = Path.Combine(System.IO.Path.GetTempPath(), "ITM Setup Files" + Path.DirectorySeparatorChar);
 
         }
 

@@ -313,6 +313,7 @@ namespace testinstall.Installations
             }
 
             logger.Send(ITM_INSTALL.LANG_IS_EN ? "Installation ended" : "Zakończenie instalacji", true, false);
+            ITM_INSTALL.INSTALLATION_SUCCESSFUL = !exit;
 
             if (exit)
             {
@@ -362,6 +363,7 @@ namespace testinstall.Installations
                 flow.SetInstallationStarted();
 
             logger.Send("Rozpoczęcie usuwania składników programu", true, false);
+            ITM_INSTALL.INSTALLATION_SUCCESSFUL = true;
 
             foreach (Package package in Packages)
             {
@@ -373,7 +375,10 @@ namespace testinstall.Installations
                     bool result = item.Remove();
 
                     if (!result)
+                    {
                         logger.Send(string.Format("({0})> NIEPOWODZENIE", ItemIndex), false, true);
+                        ITM_INSTALL.INSTALLATION_SUCCESSFUL = false;
+                    }
 
                     ItemIndex++;
                     logger.SetProgress(GetProgress());
