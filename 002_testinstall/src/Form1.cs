@@ -145,8 +145,11 @@ namespace testinstall
             navigating = true;
             tabControl.SelectedTab = pages[tab];
             navigating = false;
-            pages[tab].Controls[0].Focus();
-            RaisePageEvent("OnEnter", EventArgs.Empty);
+            Control page = pages[tab].Controls[0];
+            // Focus raises Enter; a window without focus (hidden, not yet active) gets it here.
+            page.Focus();
+            if (!page.ContainsFocus)
+                RaisePageEvent("OnEnter", EventArgs.Empty);
         }
 
         private void RaisePageEvent(string method, EventArgs args)
