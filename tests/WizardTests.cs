@@ -99,6 +99,31 @@ namespace testinstall.Tests
             }
         }
 
+        [Fact]
+        public void FinishDeletesTheSetupFolderOnceWhenClickedWithTheMouse()
+        {
+            string setupFiles = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ITM Setup Files");
+            System.IO.Directory.CreateDirectory(setupFiles);
+            Helpers.Select(1);
+            var thrown = new List<System.Exception>();
+            System.Threading.ThreadExceptionEventHandler record = (sender, e) => thrown.Add(e.Exception);
+            Application.ThreadException += record;
+            using (var form = Helpers.OpenWizard())
+            {
+                form.flowControl.nextTab = Tab.Final;
+                form.buttonNext.PerformClick();
+                Assert.Equal(Tab.Final, form.CurrentTab);
+                Helpers.Field<CheckBox>(Helpers.Page<UserControlFinal>(form, Tab.Final), "checkBoxRemoveInstallDir").Checked = true;
+                // A mouse click moves the focus to the button before its Click.
+                form.buttonNext.Focus();
+                form.buttonNext.PerformClick();
+                Application.ThreadException -= record;
+                Assert.False(System.IO.Directory.Exists(setupFiles));
+                Assert.Empty(thrown);
+                Assert.False(form.Visible);
+            }
+        }
+
         /// <summary>
         /// Where the database chooser leads, for the features chosen (ids of AvalibleFeatures).
         /// </summary>

@@ -103,6 +103,8 @@ namespace testinstall
             if (CurrentTab == FlowControl.Tab.Final)
             {
                 LeavePage();
+                // Mono validates every control on Close; the page was just left.
+                pages[CurrentTab].Controls[0].CausesValidation = false;
                 Close();
                 return;
             }
@@ -133,7 +135,9 @@ namespace testinstall
         /// </summary>
         private void LeavePage()
         {
-            RaisePageEvent("OnValidating", new CancelEventArgs());
+            // Focus moving to the clicked button already raised Validating; raise it only when the page keeps the focus.
+            if (pages[CurrentTab].Controls[0].ContainsFocus)
+                RaisePageEvent("OnValidating", new CancelEventArgs());
         }
 
         /// <summary>
