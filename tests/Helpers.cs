@@ -52,9 +52,10 @@ namespace testinstall.Tests
 
         /// <summary>
         /// Answers every message box shown until the returned object is disposed (Yes/No
-        /// questions with the given answer, the others are closed).
+        /// questions with the given answer, the others are closed), adding their captions to the
+        /// given list.
         /// </summary>
-        public static System.IDisposable AnswerMessageBoxes(DialogResult answer)
+        public static System.IDisposable AnswerMessageBoxes(DialogResult answer, System.Collections.Generic.ICollection<string> captions = null)
         {
             var stop = new Stopper();
             new System.Threading.Thread(() =>
@@ -64,7 +65,12 @@ namespace testinstall.Tests
                     try
                     {
                         foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                            box.BeginInvoke(new System.Action(() => box.DialogResult = answer));
+                            box.BeginInvoke(new System.Action(() =>
+                            {
+                                if (captions != null && box.DialogResult == DialogResult.None)
+                                    captions.Add(box.Text);
+                                box.DialogResult = answer;
+                            }));
                     }
                     catch (System.InvalidOperationException)
                     {

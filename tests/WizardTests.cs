@@ -124,6 +124,28 @@ namespace testinstall.Tests
             }
         }
 
+        [Fact]
+        public void RestoreWithNoBackupChosenReportsAndKeepsTheFormOpen()
+        {
+            var captions = new List<string>();
+            var thrown = new List<System.Exception>();
+            System.Threading.ThreadExceptionEventHandler record = (sender, e) => thrown.Add(e.Exception);
+            Application.ThreadException += record;
+            using (Helpers.AnswerMessageBoxes(DialogResult.OK, captions))
+            using (var form = new FormRestoreDB("127.0.0.1,1"))
+            {
+                form.Show();
+                Application.DoEvents();
+                foreach (Control control in form.Controls)
+                    if (control.Text == "Przywróć")
+                        ((Button)control).PerformClick();
+                Application.ThreadException -= record;
+                Assert.Empty(thrown);
+                Assert.Contains("Przywracanie bazy danych", captions);
+                Assert.True(form.Visible);
+            }
+        }
+
         /// <summary>
         /// Where the database chooser leads, for the features chosen (ids of AvalibleFeatures).
         /// </summary>

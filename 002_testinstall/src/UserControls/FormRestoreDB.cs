@@ -42,7 +42,9 @@ namespace testinstall.UserControls
         public int Restore()
         {
             var action = new CustomActionRestoreITMDatabase(serverName, txtDatabaseName.Text, Path.GetFileName(txtBackup.Text));
-            action.WorkingDirectory = Path.GetDirectoryName(Path.GetFullPath(txtBackup.Text)) + Path.DirectorySeparatorChar;
+            // With no file chosen the action keeps its default folder and fails as with any missing file.
+            if (!string.IsNullOrWhiteSpace(txtBackup.Text))
+                action.WorkingDirectory = Path.GetDirectoryName(Path.GetFullPath(txtBackup.Text)) + Path.DirectorySeparatorChar;
             int result = action.Install();
             if (result == 0)
                 MessageBox.Show("Baza danych została przywrócona.", "Przywracanie bazy danych", MessageBoxButtons.OK, MessageBoxIcon.Information);
