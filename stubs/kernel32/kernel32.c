@@ -6,12 +6,16 @@
  * at the end of its section, a missing section (or file) is made at the end, every other line is
  * kept, and a read gives the default when the key is missing, cut to the buffer's size.
  * Backslashes in the path are taken as folder separators, like MONO_IOMAP.
+ * It also answers GetCurrentProcessId for the SQL client library that SMO loads, which imports
+ * "kernel32.dll" (Microsoft.Data.SqlClient.dll.config beside it points that name here): without
+ * it the library's type initializer fails, and again when the program ends.
  */
 #include <ctype.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
+#include <unistd.h>
 
 #define MAX_LINES 4096
 
@@ -163,4 +167,9 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
         fprintf(f, "[%s]\r\n%s\r\n", section, entry);
     fclose(f);
     return 1;
+}
+
+unsigned int GetCurrentProcessId(void)
+{
+    return (unsigned int)getpid();
 }
