@@ -67,6 +67,9 @@ namespace testinstall.Tests
                 Assert.False(form.buttonNext.Enabled);
                 Helpers.Field<TextBox>(chooser, "txtNewConnection").Text = "localhost\\ITM";
                 Helpers.Field<Button>(chooser, "btnAddConnection").PerformClick();
+                // The search finds nothing here (Mono can't enumerate servers); the typed entry stays.
+                Helpers.Field<Button>(chooser, "btnRefresh").PerformClick();
+                Helpers.Pump();
                 Helpers.Field<ListBox>(chooser, "listBox1").SelectedIndex = 0;
                 Helpers.Field<TextBox>(chooser, "txtLogin").Text = "user1";
                 Helpers.Field<TextBox>(chooser, "txtPasswd").Text = "secret1";
@@ -113,7 +116,8 @@ namespace testinstall.Tests
                 form.flowControl.nextTab = Tab.Final;
                 form.buttonNext.PerformClick();
                 Assert.Equal(Tab.Final, form.CurrentTab);
-                Helpers.Field<CheckBox>(Helpers.Page<UserControlFinal>(form, Tab.Final), "checkBoxRemoveInstallDir").Checked = true;
+                var final = Helpers.Page<UserControlFinal>(form, Tab.Final);
+                Helpers.Field<CheckBox>(final, "checkBoxRemoveInstallDir").Checked = true;
                 // A mouse click moves the focus to the button before its Click.
                 form.buttonNext.Focus();
                 form.buttonNext.PerformClick();
@@ -121,6 +125,8 @@ namespace testinstall.Tests
                 Assert.False(System.IO.Directory.Exists(setupFiles));
                 Assert.Empty(thrown);
                 Assert.False(form.Visible);
+                // Validating once more, with the folder gone, doesn't throw.
+                Helpers.Raise(final, "OnValidating", new CancelEventArgs());
             }
         }
 

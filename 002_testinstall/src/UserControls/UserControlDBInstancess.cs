@@ -64,9 +64,8 @@ namespace testinstall.UserControls
         public DataTable GetInstances()
         {
             // GetDataSources queries the network and can take seconds, so callers run this on a
-            // BackgroundWorker. The Clear therefore happens on the worker thread.
+            // BackgroundWorker. foundInstances is cleared with the list box in DisplayData.
             SqlDataSourceEnumerator instance = SqlDataSourceEnumerator.Instance;
-            foundInstances.Clear();
             return instance.GetDataSources();
         }
 
@@ -75,6 +74,7 @@ namespace testinstall.UserControls
         void DisplayData(DataTable table)
         {
             listBox1.Items.Clear();
+            foundInstances.Clear();
 
             foreach (DataRow row in table.Rows)
             {
@@ -282,14 +282,13 @@ namespace testinstall.UserControls
 
             if (chkIntegratedSecurity.Checked)
             {
-                conn = string.Format(@"Data Source={0};{1}Integrated Security=SSPI;User Instance=True;", serverName, DBinitCatalog);
+                conn = string.Format(@"Data Source={0};{1}Integrated Security=SSPI;User Instance=False;", serverName, DBinitCatalog);
             }
             else
             {
-                // Initial Catalog can appear twice here. SqlConnection uses the later value,
-                // ITM_INSTALL.DB_NAME, which txtDatabaseName_TextChanged keeps equal to the text
-                // box.
-                conn = string.Format(@"Data Source={0};{1}Initial Catalog={2};User ID={3};Password={4}", serverName,DBinitCatalog, ITM_INSTALL.DB_NAME, login, passwd);
+                // The catalog is ITM_INSTALL.DB_NAME, which txtDatabaseName_TextChanged keeps equal
+                // to the text box.
+                conn = new SqlConnectionStringBuilder { DataSource = serverName, InitialCatalog = ITM_INSTALL.DB_NAME, UserID = login, Password = passwd }.ConnectionString;
             }
 
             SqlConnection myConnection = null;
@@ -474,9 +473,8 @@ namespace testinstall.UserControls
             if (txtDatabaseName.Text != "")
                 DBinitCatalog = "Initial Catalog=" + txtDatabaseName.Text + ";";
 
-            // This is a relative path, so the script overwrites debug.txt in the process's current
-            // working directory.
-            File.WriteAllText("debug.txt", INSTALLSRV);
+            // The script is also written to debug.txt in the temp folder.
+            File.WriteAllText(Path.Combine(Path.GetTempPath(), "debug.txt"), INSTALLSRV);
 
             // This always uses the Windows account, whatever chkIntegratedSecurity says. No
             // catalog is set, so the login's default database applies.
@@ -489,8 +487,16 @@ namespace testinstall.UserControls
                     myConnection = new SqlConnection(conn);
                     myConnection.Open();
                 }
-                catch
-                { }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                    return;
+                }
+                finally
+                {
+                    if (myConnection != null)
+                        myConnection.Dispose();
+                }
                 ServerConnection SC = new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(conn));
                 Server Srv = new Server(SC);
                 // ContinueOnError keeps executing the rest of the script after a statement fails.
@@ -505,6 +511,7 @@ namespace testinstall.UserControls
                     // okno będzie wycentrowane względem formy rodzica
                     f.StartPosition = FormStartPosition.CenterParent;
                     f.ShowDialog();
+                    f.Dispose();
                 
             }
             else
@@ -546,6 +553,7 @@ namespace testinstall.UserControls
                 // okno będzie wycentrowane względem formy rodzica
                 f.StartPosition = FormStartPosition.CenterParent;
                 f.ShowDialog();
+                f.Dispose();
 
             }
             else

@@ -42,9 +42,8 @@ namespace testinstall.UserControls
                 }
                 this.flowControl.prevTab = Usefull.FlowControl.Tab.DBExists;
                 this.flowControl.prevTabActive = true;
-                // Next is enabled on entry whatever the text boxes hold. Only a later text change
-                // re-checks them.
-                this.flowControl.nextTabActive = true;
+                // As in the TextChanged handlers, Next needs both boxes filled.
+                this.flowControl.nextTabActive = this.txtInstanceName.Text != "" && this.txtDBName.Text != "";
                 this.flowControl.Update();
                 ITM_INSTALL.DB_MODE = DB_MODE.INSTALL;
             }
@@ -97,7 +96,7 @@ namespace testinstall.UserControls
                     }
                     else
                     {
-                        this.rdbSQL2019_64.Checked = true;
+                        this.rdbSQL2014_32.Checked = true;
                     }
                     this.rdbSQL2008_32.Enabled = false;
                     this.rdbSQL2008_64.Enabled = false;

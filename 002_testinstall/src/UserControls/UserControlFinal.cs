@@ -63,9 +63,8 @@ namespace testinstall.UserControls
         }
 
         /// <summary>
-        /// Deletes the setup folder recursively when the page validates. Directory.Delete throws if
-        /// the folder is missing or a file in it is in use, and that exception propagates from this
-        /// handler.
+        /// Deletes the setup folder recursively when the page validates. A folder that is missing or
+        /// has a file in use is left as it is.
         /// </summary>
         private void UserControlFinal_Validating(object sender, CancelEventArgs e)
         {
@@ -75,7 +74,13 @@ namespace testinstall.UserControls
                 // GetTempPath ends with a backslash, so plain concatenation works. Example:
                 // "C:\Temp\" gives "C:\Temp\ITM Setup Files\".
                 String errorDir = strTempPath + "ITM Setup Files\\";
-                System.IO.Directory.Delete(errorDir, true);
+                try
+                {
+                    System.IO.Directory.Delete(errorDir, true);
+                }
+                catch
+                {
+                }
             }
         }
 

@@ -44,9 +44,9 @@ namespace testinstall.UserControls
                 this.flowControl.prevTabActive = true;
                 this.flowControl.nextTabActive = this.validIP();
                 this.flowControl.Update();
-                // Runs on every entry, after Update, replacing any earlier text with the local
-                // address. The resulting TextChanged re-evaluates Next.
-                textBoxLocalIP.Text = Usefull.LocalIP.Get();
+                // Runs on every entry, after Update: the address last kept by Validating, at first the
+                // local address. The resulting TextChanged re-evaluates Next.
+                textBoxLocalIP.Text = ITM_INSTALL.HELIX_ADDRESS;
             }
         }
 
