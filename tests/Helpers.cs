@@ -51,11 +51,11 @@ namespace testinstall.Tests
         }
 
         /// <summary>
-        /// Answers every message box shown until the returned object is disposed (Yes/No
-        /// questions with the given answer, the others are closed), adding their captions to the
-        /// given list.
+        /// Answers every message box (or other dialog of the given type) shown until the returned
+        /// object is disposed (Yes/No questions with the given answer, the others are closed),
+        /// adding their captions to the given list.
         /// </summary>
-        public static System.IDisposable AnswerMessageBoxes(DialogResult answer, System.Collections.Generic.ICollection<string> captions = null)
+        public static System.IDisposable AnswerMessageBoxes(DialogResult answer, System.Collections.Generic.ICollection<string> captions = null, string formType = "MessageBoxForm")
         {
             var stop = new Stopper();
             new System.Threading.Thread(() =>
@@ -64,7 +64,7 @@ namespace testinstall.Tests
                 {
                     try
                     {
-                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == formType).ToList())
                             box.BeginInvoke(new System.Action(() =>
                             {
                                 if (captions != null && box.DialogResult == DialogResult.None)

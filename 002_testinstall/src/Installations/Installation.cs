@@ -20,7 +20,9 @@ namespace testinstall.Installations
         {
             this.Source = Source;
             this.Arguments = Arguments;
-          
+            // An empty argument keeps Item's default folder.
+            if (WorkingDirectory != "")
+                this.WorkingDirectory = WorkingDirectory;
             this.Name = Name;
             this.Description = Description;
             this.FileName = FileName;

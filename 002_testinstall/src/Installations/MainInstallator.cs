@@ -102,12 +102,24 @@ namespace testinstall.Installations
 
                     if (item.FtpPatch.StartsWith("ftp"))
                     {
+                        try
+                        {
+                            DownloadFile("anonymous", "", item.FtpPatch, item.WorkingDirectory + item.FileName);
+                            CurrentFileDownloaded = true;
+                        }
+                        catch (Exception e)
+                        {
+                            logger.Send(e.Message, false, true);
+                            CurrentFileDownloaded = false;
+                            exit = true;
+                        }
                     }
                     else
                     {
                         notifier = new AutoResetEvent(false);
                         DownloadInstaller(item);
                         notifier.WaitOne();
+                        notifier.Dispose();
 
                         while (CurrentFileDownloaded == false)
                         {
@@ -121,6 +133,7 @@ namespace testinstall.Installations
                                 notifier = new AutoResetEvent(false);
                                 DownloadInstaller(item);
                                 notifier.WaitOne();
+                                notifier.Dispose();
                             }
                             else
                             {
@@ -491,6 +504,7 @@ namespace testinstall.Installations
             }
 
             logger.SetProgress(0);
+            ((WebClient)sender).Dispose();
 
             notifier.Set();
         }

@@ -15,16 +15,17 @@ namespace testinstall.Usefull
         {
 
             string filename = "";
+            string tempFile = Path.GetTempFileName();
 
             if (!isBat)
             {
                 // The extension decides which Windows handler the shell launches: the script host
                 // for .vbs, cmd for .bat.
-                filename = Path.GetTempFileName().Replace(".tmp", ".vbs");
+                filename = tempFile.Replace(".tmp", ".vbs");
             }
             else
             {
-                filename = Path.GetTempFileName().Replace(".tmp", ".bat");
+                filename = tempFile.Replace(".tmp", ".bat");
             }
 
             var process = new Process();
@@ -50,7 +51,13 @@ namespace testinstall.Usefull
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                File.Delete(filename);
                 return 1;
+            }
+            finally
+            {
+                File.Delete(tempFile);
+                process.Dispose();
             }
         }
     }

@@ -41,8 +41,8 @@ namespace testinstall.Usefull
                 programFiles = System.Environment.GetEnvironmentVariable("ProgramFiles");
             }
 
-            // Falls back to the special-folder path when the variable came back empty.
-            if (programFiles == "")
+            // Falls back to the special-folder path when the variable came back empty or unset.
+            if (string.IsNullOrEmpty(programFiles))
             {
                 programFiles = System.Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
             }

@@ -35,10 +35,9 @@ namespace testinstall.Installations.CustomActions
                 testinstall.UserControls.FormFrameworkHelpInstall x = new testinstall.UserControls.FormFrameworkHelpInstall();
                 x.ShowDialog();
 				//try again
+				exitCode = 0;
 				if (IsInstalled() == Item.InstalledStatus.No)
 					exitCode = 1;
-				// This overwrites the line above, so the server branch always returns 0.
-				exitCode = 0;
 			}
 			else
 			{
@@ -76,8 +75,8 @@ namespace testinstall.Installations.CustomActions
 
 		public override bool FileExist()
 		{
-			RegistryKey key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\v3.5");
-			return File.Exists(WorkingDirectory + FileName) || key != null;
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\v3.5"))
+				return File.Exists(WorkingDirectory + FileName) || key != null;
 		}
 
 		/// <summary>
@@ -85,9 +84,9 @@ namespace testinstall.Installations.CustomActions
 		/// </summary>
 		public override Item.InstalledStatus IsInstalled()
 		{
-			RegistryKey key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\v3.5");
-			if (key != null)
-				return Item.InstalledStatus.Yes;
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\v3.5"))
+				if (key != null)
+					return Item.InstalledStatus.Yes;
 			return Item.InstalledStatus.No;
 		}
 	}
