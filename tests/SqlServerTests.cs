@@ -80,6 +80,16 @@ namespace testinstall.Tests
         }
 
         [Fact]
+        public void RestoreAndOwnerReportAServerTheyCannotReach()
+        {
+            using (Helpers.AnswerMessageBoxes(DialogResult.OK))
+            {
+                Assert.Equal(1, new CustomActionRestoreITMDatabase("127.0.0.1,1", "SBA-IT", "SBA-IT.bak").Install());
+                Assert.Equal(1, new CustomActionRestoreITMDBOwner("127.0.0.1,1", "SBA_USER", Password, "dbo", "SBA-IT").Install());
+            }
+        }
+
+        [Fact]
         public void ConnectionTestSucceedsAndFailsOnAWrongPassword()
         {
             var chooser = new UserControlDBInstancess();

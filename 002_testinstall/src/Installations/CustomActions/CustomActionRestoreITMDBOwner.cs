@@ -29,8 +29,8 @@ namespace testinstall.Installations.CustomActions
         }
 
         /// <summary>
-        /// Recreates the SQL login and makes it db_owner of databaseName. Install always returns 0,
-        /// even when a step fails.
+        /// Recreates the SQL login and makes it db_owner of databaseName. Install returns 1 when a
+        /// step fails.
         /// </summary>
         public override int Install()
         {
@@ -68,7 +68,7 @@ namespace testinstall.Installations.CustomActions
             {
                 result = 1;
             }
-            return 0;
+            return result;
         }
 
         public override bool Remove()

@@ -43,11 +43,13 @@ namespace testinstall.Installations.CustomActions
                     startInfo.WindowStyle = ProcessWindowStyle.Hidden;
                     startInfo.UseShellExecute = false;
                     startInfo.FileName = "cmd.exe";
-                    // cmd is started without waiting, so the browser service may not be running
-                    // yet when the restore begins.
+                    // net start returns once the browser service is running, so the restore waits
+                    // for it.
                     startInfo.Arguments = "/C net start sqlbrowser"; /*przywanie bazy danych nie działa, jeżeli zatrzymana jest usługa Sql Server Browser*/
                     process.StartInfo = startInfo;
                     process.Start();
+                    process.WaitForExit();
+                    process.Dispose();
 
                     Server dbServer = new Server(serverName);
                     string backupFolder = dbServer.BackupDirectory;
@@ -108,7 +110,8 @@ namespace testinstall.Installations.CustomActions
 
         /// <summary>
         /// Fallback that creates the database from the embedded create script using Windows
-        /// authentication. The insert script is only written to debug.txt and is never executed.
+        /// authentication. The insert script is only written to debug.txt in the temp folder and is
+        /// never executed.
         /// </summary>
         public void RestoreDB()
         {
@@ -121,7 +124,7 @@ namespace testinstall.Installations.CustomActions
 
             SQL_script = SQL_script.Replace("SBA-IT", databaseName);
             SQL_script2 = SQL_script2.Replace("SBA-IT", databaseName);
-            File.WriteAllText("debug.txt", SQL_script2);
+            File.WriteAllText(Path.Combine(Path.GetTempPath(), "debug.txt"), SQL_script2);
             connectionString = string.Format(@"Data Source={0};Integrated Security=SSPI;User Instance=False;", _DBServer);
 
             SqlConnection SQLConn = null;
@@ -133,22 +136,29 @@ namespace testinstall.Installations.CustomActions
             catch (Exception ex)
             {
                 MessageBox.Show(ex.ToString());
+                // Install's catch counts this as a failed attempt.
+                throw;
             }
 
-            // If Open threw, SQLConn may still be null here, which throws to Install's catch and
-            // counts as a failed attempt.
-            if (SQLConn.State == ConnectionState.Open)
+            try
             {
-                Server GivenServer = null;
-                ServerConnection SVRCon = new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connectionString));
-                GivenServer = new Server(SVRCon);
-
-                if (GivenServer != null)
+                if (SQLConn.State == ConnectionState.Open)
                 {
-                    GivenServer.ConnectionContext.ExecuteNonQuery(SQL_script);
+                    Server GivenServer = null;
+                    ServerConnection SVRCon = new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connectionString));
+                    GivenServer = new Server(SVRCon);
 
-                    MessageBox.Show("Proces przywracania bazy danych zakończył się pomyślnie.", "Przwracanie bazy danych", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    if (GivenServer != null)
+                    {
+                        GivenServer.ConnectionContext.ExecuteNonQuery(SQL_script);
+
+                        MessageBox.Show("Proces przywracania bazy danych zakończył się pomyślnie.", "Przwracanie bazy danych", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    }
                 }
+            }
+            finally
+            {
+                SQLConn.Dispose();
             }
         }
     }
