@@ -156,15 +156,23 @@ namespace testinstall.Tests
             Helpers.Select(4);
             ITM_INSTALL.SQL_INSTANCE = "localhost\\ITM";
             ITM_INSTALL.DB_NAME = "DB7";
+            string config = Path.Combine(folder, "applicationHost.config");
+            File.WriteAllText(config, "<configuration><system.applicationHost><sites><site name=\"Default Web Site\" id=\"1\" /></sites></system.applicationHost></configuration>");
             string log = Run();
 
             string parameters = File.ReadAllText(Path.Combine(ITM_INSTALL.HELPDESK_FOLDER, "app", "config", "parameters.ini"));
             Assert.Contains("database_host = localhost\\ITM", parameters);
             Assert.Contains("database_name = DB7", parameters);
             Assert.True(Directory.Exists(Path.Combine(ITM_INSTALL.PHP_FOLDER, "php-7.4.5")));
-            string host = File.ReadAllText(Path.Combine(folder, "applicationHost.config"));
+            string host = File.ReadAllText(config);
             Assert.Contains("PHP-FastCGI 70", host);
             Assert.Contains(ITM_INSTALL.HELPDESK_WEBSITE_NAME, host);
+            Assert.Contains("<site name=\"Default Web Site\" id=\"1\" serverAutoStart=\"false\"", host);
+
+            // A configuration that can't be written is reported.
+            Environment.SetEnvironmentVariable("APPLICATIONHOST_CONFIG", folder);
+            using (Helpers.AnswerMessageBoxes(DialogResult.OK))
+                Assert.Equal(1, new CustomActionIISAddPHPHandlerMapping(ITM_INSTALL.PHP_FOLDER).Install());
         }
 
         [Fact]

@@ -43,6 +43,7 @@ namespace testinstall.Installations.CustomActions
         /// <summary>
         /// Registers php-cgi.exe as a FastCGI application in applicationHost.config and maps *.php
         /// to it. Nothing is checked first, so a second run adds a second entry for the same path.
+        /// A failed edit or commit is thrown to the caller.
         /// </summary>
         public static void AddHandlerMapping(string siteName, string name, string executablePath)
         {
@@ -91,11 +92,9 @@ namespace testinstall.Installations.CustomActions
 					// handler that also covers *.php.
 					handlersCollection.AddAt(0, addh);
 
-                    // Any exception, including a failed commit, is swallowed here, so Install
-                    // still returns 0.
                     serverManager.CommitChanges();
                 }
-                catch (Exception e) { }
+                catch (Exception e) { throw; }
             }
         }
     }

@@ -59,15 +59,17 @@ namespace testinstall.Installations.CustomActions
                 }
                 System.IO.File.WriteAllLines(file, lines);
 
-                ServerManager iisManager = new ServerManager();
-
-                Site defaultSite = iisManager.Sites.FirstOrDefault(s => s.Name == "Default Web Site");
-                if (defaultSite != null)
+                using (ServerManager iisManager = new ServerManager())
                 {
-                    defaultSite.Stop();
-                    defaultSite.ServerAutoStart = false;
+                    Site defaultSite = iisManager.Sites.FirstOrDefault(s => s.Name == "Default Web Site");
+                    if (defaultSite != null)
+                    {
+                        defaultSite.Stop();
+                        defaultSite.ServerAutoStart = false;
+                        iisManager.CommitChanges();
+                    }
                 }
-                    
+
                 using (ServerManager serverManager = new ServerManager())
                 {
                     bool siteExists = serverManager.Sites.Any(s => s.Name == WebsiteName);

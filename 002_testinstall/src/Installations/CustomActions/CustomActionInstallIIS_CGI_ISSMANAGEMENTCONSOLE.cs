@@ -20,16 +20,17 @@ namespace testinstall.Installations.CustomActions
 
         public override int Install()
         {
+            int exitCode;
             try
             {
-                SetupIIS();
+                exitCode = SetupIIS();
             }
             catch (Exception ex)
             {
                 System.Windows.Forms.MessageBox.Show(ex.ToString()); 
                 return 1; 
             }
-            return 0;
+            return exitCode;
         }
 
         public override bool Remove()
@@ -43,10 +44,10 @@ namespace testinstall.Installations.CustomActions
         }
 
         /// <summary>
-        /// Enables the listed Windows features with DISM in one call and blocks until DISM exits.
-        /// The returned string and the DISM exit code are not used to report success.
+        /// Enables the listed Windows features with DISM in one call, blocks until DISM exits and
+        /// returns its exit code.
         /// </summary>
-        public static string SetupIIS()
+        public static int SetupIIS()
         {
             string[] features = new string[] {
                 "IIS-ApplicationDevelopment",
@@ -102,8 +103,10 @@ namespace testinstall.Installations.CustomActions
             process.StartInfo = startInfo;
             process.Start();
             process.WaitForExit();
+            int exitCode = process.ExitCode;
+            process.Dispose();
 
-            return "test";
+            return exitCode;
         }
     }
 }
