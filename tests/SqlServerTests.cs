@@ -94,6 +94,8 @@ namespace testinstall.Tests
         {
             var chooser = new UserControlDBInstancess();
             chooser.Ini(new FlowControl(null));
+            // The choice below publishes this box to DB_NAME, which the wizard tests read.
+            Helpers.Field<TextBox>(chooser, "txtDatabaseName").Text = "SBA-IT";
             Helpers.Field<TextBox>(chooser, "txtNewConnection").Text = instance;
             Helpers.Field<Button>(chooser, "btnAddConnection").PerformClick();
             Helpers.Field<ListBox>(chooser, "listBox1").SelectedIndex = 0;
