@@ -45,17 +45,16 @@ namespace testinstall.Usefull
                 {
                 }
 
-                File.Delete(filename);
                 return process.ExitCode;
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
-                File.Delete(filename);
                 return 1;
             }
             finally
             {
+                File.Delete(filename);
                 File.Delete(tempFile);
                 process.Dispose();
             }
