@@ -295,7 +295,7 @@ namespace testinstall.Installations
 
                                     try
                                     {
-                                        File.Delete(Path.Combine(Path.GetTempPath(), @"ITM Setup Files\" + item.FileName).ToString());
+                                        File.Delete(Path.Combine(Path.GetTempPath(), @"ITM Setup Files\" + item.FileName));
                                     }
                                     catch
                                     {
@@ -414,7 +414,7 @@ namespace testinstall.Installations
             int itemcount = 0;
             Packages.ForEach(p => itemcount += p.Items.Count);
 
-            return (int)((double)ItemIndex / (double)itemcount * 100.0);
+            return (int)((double)ItemIndex / itemcount * 100.0);
         }
 
         private void Summary()
@@ -435,7 +435,7 @@ namespace testinstall.Installations
             string destinationFilePath = inst.WorkingDirectory + inst.FileName;
             if (inst is CustomAction)
             {
-                destinationFilePath = (inst as CustomAction).WorkingDirectory + (inst as CustomAction).FileName;
+                destinationFilePath = inst.WorkingDirectory + inst.FileName;
             }
 
             webClient = HttpHelper.DefaultWebClient();

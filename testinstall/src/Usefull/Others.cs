@@ -83,7 +83,6 @@ namespace testinstall.Usefull
                 Process schedulerProc = Process.GetProcessesByName(schedulerName).FirstOrDefault();
                 Process guiProc = Process.GetProcessesByName(guiName).FirstOrDefault();
 
-                var processess = Process.GetProcesses();
                 schedulerProc?.Kill();
                 guiProc?.Kill();
 

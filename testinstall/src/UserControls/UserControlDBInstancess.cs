@@ -299,7 +299,7 @@ namespace testinstall.UserControls
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
                 InfoFailed();
                 return false;
             }

@@ -26,8 +26,6 @@ namespace testinstall.Installations.CustomActions
 			// returns -1.
 			int exitCode = -1;
 
-            OperatingSystem osInfo = Environment.OSVersion;
-
 			// On Windows Server the setup program is not run. A help dialog asks the user to add
 			// the feature instead.
 			if (IsInstalled() == Item.InstalledStatus.No && OSVersionInfo.IsWindowsServer())

@@ -37,7 +37,7 @@ namespace testinstall.Installations.CustomActions
                 string query = "UPDATE KONFIGURACJA SET KOD_APLIKACJI=@licenseCode WHERE (KOD_APLIKACJI is null or KOD_APLIKACJI = '')";
                 SqlCommand sqlCommand = new SqlCommand(query, sqlConnection);
                 sqlCommand.Parameters.AddWithValue("@licenseCode", licenseCode ?? string.Empty);
-                int result = sqlCommand.ExecuteNonQuery();
+                sqlCommand.ExecuteNonQuery();
             }
             catch (Exception e)
             {

@@ -49,7 +49,7 @@ namespace testinstall.Installations.CustomActions
                      string SQL2 = @"INSERT INTO config_agent(pname, pvalue) VALUES('HELPDESK_IP',@value)";
                      SqlCommand CommQuery2 = new SqlCommand(SQL2, SQLConn);
                      CommQuery2.Parameters.AddWithValue("@value", this.adress ?? "");
-                     int rowsupdated2 = CommQuery2.ExecuteNonQuery();
+                     CommQuery2.ExecuteNonQuery();
                  }
 
                  // Forces HELPDESK_CREATEICON to 1 with the same update-then-insert pattern.
@@ -60,7 +60,7 @@ namespace testinstall.Installations.CustomActions
                  {
                      string SQL2_2 = string.Format(@"INSERT INTO config_agent(pname, pvalue) VALUES('HELPDESK_CREATEICON','{0}')", "1");
                      SqlCommand CommQuery2_2 = new SqlCommand(SQL2_2, SQLConn);
-                     int rowsupdated2_2 = CommQuery2_2.ExecuteNonQuery();
+                     CommQuery2_2.ExecuteNonQuery();
                  }
 
 

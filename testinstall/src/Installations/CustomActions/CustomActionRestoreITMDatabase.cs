@@ -116,8 +116,6 @@ namespace testinstall.Installations.CustomActions
         public void RestoreDB()
         {
             string connectionString = "";
-            string sqlCommand = "";
-            string _DBServer = serverName;
             string SQL_script = testinstall.Properties.Resources.create;
             string SQL_script2 = testinstall.Properties.Resources.insert;
 
@@ -125,7 +123,7 @@ namespace testinstall.Installations.CustomActions
             SQL_script = SQL_script.Replace("SBA-IT", databaseName);
             SQL_script2 = SQL_script2.Replace("SBA-IT", databaseName);
             File.WriteAllText(Path.Combine(Path.GetTempPath(), "debug.txt"), SQL_script2);
-            connectionString = string.Format(@"Data Source={0};Integrated Security=SSPI;User Instance=False;", _DBServer);
+            connectionString = string.Format(@"Data Source={0};Integrated Security=SSPI;User Instance=False;", serverName);
 
             SqlConnection SQLConn = null;
             try

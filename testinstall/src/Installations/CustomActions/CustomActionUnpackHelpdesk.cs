@@ -19,7 +19,6 @@ namespace testinstall.Installations.CustomActions
 
         public override int Install()
         {
-            int exitCode = 3;
             int result = 0;
             // The existence of Destination means installed, so an existing folder skips unpacking
             // even when it is empty.

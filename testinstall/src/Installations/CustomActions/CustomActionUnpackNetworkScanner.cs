@@ -25,8 +25,6 @@ namespace testinstall.Installations.CustomActions
 			Others.TryStopScanners();
             try
             {
-                int result = 3;
-
                 string exePath = WorkingDirectory + FileName;
                 ArchiveManager.UnZipFiles(exePath, Path.Combine(Destination, "NetworkScanner"), "", false, false);
             }

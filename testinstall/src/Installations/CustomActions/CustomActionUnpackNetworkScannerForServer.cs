@@ -25,8 +25,6 @@ namespace testinstall.Installations.CustomActions
             int exitCode = 0;
             try
             {
-                int result = 3;
-
                 string exePath = WorkingDirectory + FileName;
                 ArchiveManager.UnZipFiles(exePath, Path.Combine(Destination, "NetworkScanner"), "", false, false);
             }

@@ -24,8 +24,6 @@ namespace testinstall.Installations.CustomActions
             {
                 try
                 {
-                    int result = 3;
-
                     string exePath = WorkingDirectory + FileName;
 
                     ArchiveManager.UnZipFiles(exePath, Destination, "", false, false);
