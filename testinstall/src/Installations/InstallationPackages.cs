@@ -39,7 +39,7 @@ namespace testinstall.Installations
             string path = InstallationPath;
             switch (package.Id)
             {
-                case 0:
+                case (int)ITM_INSTALL.FeatureName.InstallService:
                     if (ITM_INSTALL.DB_MODE == DB_MODE.INSTALL)
                     {
                         ITM_INSTALL.INSTALLER_NAME = ITM_INSTALL.DB_VERSION + ".exe";
@@ -51,7 +51,7 @@ namespace testinstall.Installations
                     package.Items.Add(new CustomActionRestoreITMHelixAdrAndTestData(ITM_INSTALL.HELIX_ADDRESS, ITM_INSTALL.SQL_INSTANCE, ITM_INSTALL.SQL_LOGIN, ITM_INSTALL.SQL_PASSWD, ITM_INSTALL.DB_NAME, ITM_INSTALL.RESTORE_TEST_DATA));
                     package.Items.Add(new CustomActionRestoreApplicationCode(ITM_INSTALL.SQL_INSTANCE, ITM_INSTALL.SQL_LOGIN, ITM_INSTALL.SQL_PASSWD, ITM_INSTALL.DB_NAME, ITM_INSTALL.CD_KEY));
                     break;
-                case 1:
+                case (int)ITM_INSTALL.FeatureName.InstallConsole:
                     package.Items.Add(Setup(ITM_INSTALL.VC_REDIST_NAME, ITM_INSTALL.VC_REDIST_PARAMETERS, "Microsoft Visual C++ Redistributable"));
                     package.Items.Add(Msi(ITM_INSTALL.SQLNCLI_NAME, ITM_INSTALL.HELPDESK_PARAMETERS, "Sterownik ODBC"));
                     package.Items.Add(Msi(ITM_INSTALL.CONSOLE_NAME, ITM_INSTALL.CONSOLE_PARAMETERS, "Konsola administracyjna"));
@@ -61,15 +61,15 @@ namespace testinstall.Installations
                     if (ITM_INSTALL.INSTALLATION_VERSION == INSTALLATION_VERSION.FULL_VIRT)
                         package.Items.Add(new CustomActionWriteVirtualKeyToConsoleConfig(path));
                     break;
-                case 2:
+                case (int)ITM_INSTALL.FeatureName.InstallHelix:
                     package.Items.Add(Msi(ITM_INSTALL.SERVER_NAME, ITM_INSTALL.SERVER_PARAMETERS, "Serwer aplikacji"));
                     package.Items.Add(File(new CustomActionUnpackNetworkScannerForServer(path + "\\Server"), ITM_INSTALL.SCANNER_FULL_SERVER, ITM_INSTALL.WEB_DIR));
                     package.Items.Add(new CustomActionEnableNetworkScannerOnServer(path + "\\Server"));
                     break;
-                case 3:
+                case (int)ITM_INSTALL.FeatureName.InstallNAStd:
                     package.Items.Add(File(new CustomActionITMAgentPackage(path, ITM_INSTALL.AGENT_NAME, ITM_INSTALL.HELIX_ADDRESS), ITM_INSTALL.AGENT_NAME, ITM_INSTALL.WEB_DIR));
                     break;
-                case 4:
+                case (int)ITM_INSTALL.FeatureName.InstallHelpdesk:
                     package.Items.Add(new CustomActionInstallIIS_CGI_ISSMANAGEMENTCONSOLE(path));
                     package.Items.Add(File(new CustomActionUnpackPHP(ITM_INSTALL.PHP_FOLDER), ITM_INSTALL.PHP_NAME, ITM_INSTALL.WEB_DIR));
                     package.Items.Add(File(new CustomActionUnpackHelpdesk(ITM_INSTALL.HELPDESK_FOLDER), ITM_INSTALL.HELPDESK_NAME, ITM_INSTALL.WEB_DIR));

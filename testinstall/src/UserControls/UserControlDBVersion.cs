@@ -30,9 +30,9 @@ namespace testinstall.UserControls
         {
             if (!this.DesignMode)
             {
-                // Indexes are positions in ITM_INSTALL.AvalibleFeatures. Reordering that list
-                // changes where Next leads.
-                if (ITM_INSTALL.AvalibleFeatures[3].Selected || ITM_INSTALL.AvalibleFeatures[0].Selected)
+                // FeatureName values are positions in ITM_INSTALL.AvalibleFeatures. Reordering that
+                // list changes where Next leads.
+                if (ITM_INSTALL.AvalibleFeatures[(int)ITM_INSTALL.FeatureName.InstallNAStd].Selected || ITM_INSTALL.AvalibleFeatures[(int)ITM_INSTALL.FeatureName.InstallService].Selected)
                 {
                     this.flowControl.nextTab = Usefull.FlowControl.Tab.Helix;
                 }

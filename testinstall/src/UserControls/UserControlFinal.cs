@@ -35,9 +35,9 @@ namespace testinstall.UserControls
                 this.label3.Visible = false;
                 if (ITM_INSTALL.INSTALLATION_MODE == INSTALLATION_MODE.REMOVE) this.labelInstallationResult.Text = "Składniki zostały odinstalowane";
 
-                // The agent folder link is shown only after a successful run with feature 3
+                // The agent folder link is shown only after a successful run with the agent package
                 // selected.
-                if (ITM_INSTALL.INSTALLATION_SUCCESSFUL && ITM_INSTALL.AvalibleFeatures[3].Selected)
+                if (ITM_INSTALL.INSTALLATION_SUCCESSFUL && ITM_INSTALL.AvalibleFeatures[(int)ITM_INSTALL.FeatureName.InstallNAStd].Selected)
                 {
                     this.lblAgentLink.Visible = true;
                     this.label3.Visible = true;

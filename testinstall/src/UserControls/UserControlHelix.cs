@@ -28,15 +28,15 @@ namespace testinstall.UserControls
         {
             if (!this.DesignMode)
             {
-                // By default Back returns to whichever page came before. With features 4 and 3
-                // only, the route is fixed to Helpdesk and ChooseSerwer instead.
+                // By default Back returns to whichever page came before. With Helpdesk and the agent
+                // package only, the route is fixed to Helpdesk and ChooseSerwer instead.
                 this.flowControl.nextTab = Usefull.FlowControl.Tab.Installation;
                 this.flowControl.prevTab = this.flowControl.prevPage;
-                if (ITM_INSTALL.AvalibleFeatures[4].Selected &&
-                    ITM_INSTALL.AvalibleFeatures[3].Selected &&
-                    !ITM_INSTALL.AvalibleFeatures[2].Selected &&
-                    !ITM_INSTALL.AvalibleFeatures[1].Selected &&
-                    !ITM_INSTALL.AvalibleFeatures[0].Selected)
+                if (ITM_INSTALL.AvalibleFeatures[(int)ITM_INSTALL.FeatureName.InstallHelpdesk].Selected &&
+                    ITM_INSTALL.AvalibleFeatures[(int)ITM_INSTALL.FeatureName.InstallNAStd].Selected &&
+                    !ITM_INSTALL.AvalibleFeatures[(int)ITM_INSTALL.FeatureName.InstallHelix].Selected &&
+                    !ITM_INSTALL.AvalibleFeatures[(int)ITM_INSTALL.FeatureName.InstallConsole].Selected &&
+                    !ITM_INSTALL.AvalibleFeatures[(int)ITM_INSTALL.FeatureName.InstallService].Selected)
                 {
                     this.flowControl.nextTab = Usefull.FlowControl.Tab.ChooseSerwer;
                     this.flowControl.prevTab = Usefull.FlowControl.Tab.Helpdesk;
