@@ -470,14 +470,14 @@ namespace testinstall.Installations
             while (true)
             {
                 totalBytesRead += bytesRead;
-                int v = (int)(((double)totalBytesRead / total_bytes) * 100);
+                int percent = (int)(((double)totalBytesRead / total_bytes) * 100);
 
                 bytesRead = reader.Read(buffer, 0, buffer.Length);
 
                 if (bytesRead == 0) break;
 
                 fileStream.Write(buffer, 0, bytesRead);
-                logger.SetProgress(v);
+                logger.SetProgress(percent);
             }
             logger.SetProgress(0);
 

@@ -196,7 +196,7 @@ namespace testinstall.UserControls
             this.chkTools.CheckState = System.Windows.Forms.CheckState.Checked;
             this.chkTools.Name = "chkTools";
             this.chkTools.UseVisualStyleBackColor = true;
-            this.chkTools.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.chkTools.CheckedChanged += new System.EventHandler(this.chkTools_CheckedChanged);
             // 
             // label13
             // 
@@ -207,7 +207,7 @@ namespace testinstall.UserControls
             // 
             resources.ApplyResources(this.txtDBName, "txtDBName");
             this.txtDBName.Name = "txtDBName";
-            this.txtDBName.TextChanged += new System.EventHandler(this.textBox3_TextChanged);
+            this.txtDBName.TextChanged += new System.EventHandler(this.txtDBName_TextChanged);
             // 
             // label14
             // 

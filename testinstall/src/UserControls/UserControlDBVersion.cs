@@ -181,7 +181,7 @@ namespace testinstall.UserControls
             ITM_INSTALL.DB_VERSION = DB_VERSION.SQL2012_64;
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void chkTools_CheckedChanged(object sender, EventArgs e)
         {
             // Only runs on a change. The designer starts chkTools checked, so SQL_TOOLS is written
             // here only once the user toggles the box.
@@ -189,7 +189,7 @@ namespace testinstall.UserControls
             else ITM_INSTALL.SQL_TOOLS = false;
         }
 
-        private void textBox3_TextChanged(object sender, EventArgs e)
+        private void txtDBName_TextChanged(object sender, EventArgs e)
         {
             if (!this.DesignMode)
             {

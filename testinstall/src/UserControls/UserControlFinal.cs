@@ -73,10 +73,10 @@ namespace testinstall.UserControls
                 string strTempPath = System.IO.Path.GetTempPath();
                 // GetTempPath ends with a backslash, so plain concatenation works. Example:
                 // "C:\Temp\" gives "C:\Temp\ITM Setup Files\".
-                String errorDir = strTempPath + "ITM Setup Files\\";
+                String setupFilesDir = strTempPath + "ITM Setup Files\\";
                 try
                 {
-                    System.IO.Directory.Delete(errorDir, true);
+                    System.IO.Directory.Delete(setupFilesDir, true);
                 }
                 catch
                 {

@@ -32,9 +32,9 @@ namespace testinstall.Installations.CustomActions
             //W PLIKU NALEZY UZUPEŁNIĆ AKTUALNYM KCL
             try
             {
-                Bravinex.AdSynchro.IniFile FILEX = new Bravinex.AdSynchro.IniFile(iniPath);
+                Bravinex.AdSynchro.IniFile iniFile = new Bravinex.AdSynchro.IniFile(iniPath);
                 // Errors while writing the key are ignored, and Install returns 0 either way.
-                FILEX.Write("Global", "KCL", testinstall.ITM_INSTALL.CD_KEY);
+                iniFile.Write("Global", "KCL", testinstall.ITM_INSTALL.CD_KEY);
             }
             catch { }
 

@@ -23,8 +23,8 @@ namespace testinstall.Installations.CustomActions
                 // Path.Combine adds the separator, so installationPath may end with or without a
                 // backslash.
                 string iniPath = Path.Combine(installationPath, @"config\config.ini");
-                Bravinex.AdSynchro.IniFile FILEX = new Bravinex.AdSynchro.IniFile(iniPath);
-                FILEX.Write("NetworkScanner", "Enabled", "1");
+                Bravinex.AdSynchro.IniFile iniFile = new Bravinex.AdSynchro.IniFile(iniPath);
+                iniFile.Write("NetworkScanner", "Enabled", "1");
             }
             catch
             {

@@ -30,8 +30,8 @@ namespace testinstall.Installations.CustomActions
 			// the feature instead.
 			if (IsInstalled() == Item.InstalledStatus.No && OSVersionInfo.IsWindowsServer())
 			{
-                testinstall.UserControls.FormFrameworkHelpInstall x = new testinstall.UserControls.FormFrameworkHelpInstall();
-                x.ShowDialog();
+                testinstall.UserControls.FormFrameworkHelpInstall helpForm = new testinstall.UserControls.FormFrameworkHelpInstall();
+                helpForm.ShowDialog();
 				//try again
 				exitCode = 0;
 				if (IsInstalled() == Item.InstalledStatus.No)

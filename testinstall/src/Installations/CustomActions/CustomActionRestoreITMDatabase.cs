@@ -56,18 +56,18 @@ namespace testinstall.Installations.CustomActions
                     // The backup is copied into the server's own backup directory because the
                     // device is given by file name only.
                     File.Copy(WorkingDirectory + databaseBackup, backupFolder + @"\" + databaseBackup, true);
-                    Restore restrore = new Restore();
-                    restrore.Database = databaseName;
-                    restrore.Action = RestoreActionType.Database;
-                    restrore.Devices.AddDevice(databaseBackup, DeviceType.File);
-                    restrore.PercentCompleteNotification = 10;
+                    Restore restore = new Restore();
+                    restore.Database = databaseName;
+                    restore.Action = RestoreActionType.Database;
+                    restore.Devices.AddDevice(databaseBackup, DeviceType.File);
+                    restore.PercentCompleteNotification = 10;
                     // Any existing database with this name is overwritten.
-                    restrore.ReplaceDatabase = true;
+                    restore.ReplaceDatabase = true;
                     // The logical file names must match those stored in the backup, or the restore
                     // fails and the fallback runs.
-                    restrore.RelocateFiles.Add(new RelocateFile("SBA-IT2007_Data", dbServer.InstallDataDirectory + "\\Data\\SBA-IT.mdf"));
-                    restrore.RelocateFiles.Add(new RelocateFile("SBA-IT2007_Log", dbServer.InstallDataDirectory + "\\Data\\SBA-IT.ldf"));
-                    restrore.SqlRestore(dbServer);
+                    restore.RelocateFiles.Add(new RelocateFile("SBA-IT2007_Data", dbServer.InstallDataDirectory + "\\Data\\SBA-IT.mdf"));
+                    restore.RelocateFiles.Add(new RelocateFile("SBA-IT2007_Log", dbServer.InstallDataDirectory + "\\Data\\SBA-IT.ldf"));
+                    restore.SqlRestore(dbServer);
                 }
                 catch 
                 {
