@@ -433,10 +433,6 @@ namespace testinstall.Installations
             System.Net.ServicePointManager.Expect100Continue = true;
             System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
             string destinationFilePath = inst.WorkingDirectory + inst.FileName;
-            if (inst is CustomAction)
-            {
-                destinationFilePath = inst.WorkingDirectory + inst.FileName;
-            }
 
             webClient = HttpHelper.DefaultWebClient();
             webClient.DownloadFileCompleted += Completed;
